@@ -66,14 +66,15 @@ namespace The_Gardevia_Menu
 
                     moden = true;
 
-                    // Each opening builds a new menu and adds it to the pool; closing only clears
-                    // moden and leaves earlier menus in the pool.
+                    // Each opening builds a new menu and adds it to the pool; closing clears moden
+                    // and hides the open menu, and earlier menus stay hidden in the pool.
                     StartUpMenu();
                 }
 
                 else
                 {
                     moden = false;
+                    modmenu.Visible = false;
                 }
             
             }
