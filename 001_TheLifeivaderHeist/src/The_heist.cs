@@ -21,7 +21,7 @@ namespace The_Lifeivader_Heist
         public static bool cape = false;
         /// <summary>
         /// hi marks that the hack has started, so standing at the terminal over later ticks does
-        /// not start it again.
+        /// not start it again; Escape clears it when the hack ends.
         /// </summary>
         public static bool ho = false;
         public static bool hi = false;
@@ -128,6 +128,7 @@ namespace The_Lifeivader_Heist
             hb.Remove();
             UI.ShowSubtitle("Well Done!You ~g~Hacked ~w~the system! Now lose the cops! ", 3000);
             hackon = false;
+            hi = false;
             // The escape stage sets five stars, and cape makes the tick wait until the level drops
             // back to zero.
             Game.Player.WantedLevel = 5;
@@ -155,7 +156,7 @@ namespace The_Lifeivader_Heist
             UI.ShowSubtitle("You got ~g~ 100000$!");
             Game.Player.Character.Money += 100000;
             deliver = false;
-            The_mod.lie.Remove();
+            The_mod.Rugzhouse.Remove();
             // The Kuruma is kept when the player is sitting in it, which avoids deleting the car
             // they are driving.
             if(!Game.Player.Character.IsInVehicle(The_mod.fv))

@@ -40,13 +40,13 @@ namespace The_Lifeivader_Heist
             World.DrawMarker(MarkerType.VerticalCylinder, Rugzhousepos, Vector3.Zero, Vector3.Zero, new Vector3(0.5f, 0.5f, 0.5f), System.Drawing.Color.Yellow);
         }
         public void General(object sender, EventArgs e)
-        {   if(Game.Player.Character.Position.DistanceTo(Rugzhousepos)<1)
+        {   if(en && Game.Player.Character.Position.DistanceTo(Rugzhousepos)<1)
             {
                 if(!htg)
                     {
                     htg = true;
-                    // Rugzhouse must already exist at this point. Reaching the house before
-                    // Gotomyhouse has created the blip leaves it null.
+                    // The briefing plays only while the heist has been started (en), so Gotomyhouse
+                    // has already created Rugzhouse.
                     Rugzhouse.ShowRoute = false;
                     Explain();
                     }
