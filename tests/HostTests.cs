@@ -53,7 +53,7 @@ public class HostTests
         Assert.DoesNotContain("[0.01]", output);
         Assert.DoesNotContain("[0.04] menu hidden", output);
 
-        string withoutHeist = PlayIn(Path.GetTempPath(), "key F9");
+        string withoutHeist = PlayIn(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, "key F9");
         Assert.Contains("[0.01] menu shown: Mod Menu ", withoutHeist);
         Assert.DoesNotContain("menu item:", withoutHeist);
     }
@@ -80,5 +80,34 @@ public class HostTests
             "[84.03] subtitle: Gardevia007: Thanks for delivering", "player frozen", "[104.13] subtitle: Mission ~g~ succeded!",
             "[114.13] subtitle: You got ~g~ 100000$!", "player money 100000 (+100000)", "blip 10 removed", "blip 2 removed", "vehicle 1 deleted", "player unfrozen",
             "notify: Come over", "subtitle: Gardevia007: The plan is simple", "subtitle: ~b~Hacking~w~ system");
+    }
+
+    [Fact]
+    public void FailureEndsTheHeistAndOnlyOnce()
+    {
+        const string ToTheOffice = "key F9\nkey Enter\nwait 1\n" + House + "\nwait 18";
+        string output = Play(ToTheOffice, "die", "wait 11", "respawn", Office, "wait 1", "die", "wait 11");
+        AssertInOrder(output, "[19.02] player dead", "vehicle 1 deleted", "blip 2 removed", "blip 3 removed", "[19.04] subtitle: Mission ~r~Failed!",
+            "[29.04] subtitle: You are charged ~r~ $1000 ~w~ for commiting a big crime", "player money -1000 (-1000)", "player at -1046.783", "[31.02] player dead");
+        Assert.DoesNotContain("Creating peds", output);
+        Assert.Equal(output.IndexOf("Failed!"), output.LastIndexOf("Failed!"));
+
+        output = Play(ToTheOffice, Office, "wait 11", "die", "wait 11", "respawn", Terminal, "wait 31");
+        AssertInOrder(output, "[29.03] blip 9 created", "ped 6 deleted", "blip 8 removed", "blip 9 removed", "subtitle: Mission ~r~Failed!");
+        Assert.DoesNotContain("Hacking", output);
+
+        output = Play(ToTheHack, "arrest", "wait 11", "respawn", Delivery);
+        AssertInOrder(output, "wanted level 5", "player being arrested", "subtitle: Mission ~r~Failed!", "player money -1000");
+        Assert.DoesNotContain("Unknown", output);
+        Assert.DoesNotContain("100000", output);
+
+        output = Play(ToTheHack, "wanted 0", "wait 22", "die", "wait 11", "respawn", House, "wait 31");
+        AssertInOrder(output, "blip 10 created", "blip 10 removed", "subtitle: Mission ~r~Failed!");
+        Assert.DoesNotContain("Thanks for delivering", output);
+
+        output = Play(ToTheHack, "enter", Delivery, "die", "wait 11");
+        AssertInOrder(output, "player in vehicle 1", "player money 100000 (+100000)", "player dead");
+        Assert.DoesNotContain("vehicle 1 deleted", output);
+        Assert.DoesNotContain("Failed", output);
     }
 }

@@ -72,17 +72,24 @@ namespace The_Lifeivader_Heist
                     e4b.Remove();
                     e3b.Remove();
                     e2b.Remove();
-                    // Clearing anotherscript stops the spawn check from creating a second set of
-                    // guards.
-                    The_mod.anotherscript = false;
                     spawned = false;
                 }
+                // Clearing these stops every later stage: no guards spawn, no hack, no call and
+                // no reward once the mission has failed.
+                The_mod.anotherscript = false;
+                cape = false;
+                deliver = false;
+                heistgoingon = false;
                 The_mod.fv.Delete();
+                The_mod.kur.Remove();
+                The_mod.lie.Remove();
+                The_mod.Rugzhouse.Remove();
                 if(hackon)
                 {
                     hb.Remove();
                     hi = false;
                     ho = false;
+                    hackon = false;
                 }
                 UI.ShowSubtitle("Mission ~r~Failed!");
                 // Wait blocks this script's tick, so nothing else in Heisttick runs for these 10
@@ -156,6 +163,7 @@ namespace The_Lifeivader_Heist
             UI.ShowSubtitle("You got ~g~ 100000$!");
             Game.Player.Character.Money += 100000;
             deliver = false;
+            heistgoingon = false;
             The_mod.Rugzhouse.Remove();
             // The Kuruma is kept when the player is sitting in it, which avoids deleting the car
             // they are driving.
@@ -228,7 +236,7 @@ namespace The_Lifeivader_Heist
             if (heistgoingon == true)
             {
                 // The death or arrest check runs on every tick while the heist is active.
-                // heistgoingon is never cleared here, so a later death can fail the mission again.
+                // Missionfail and Missionsuc clear heistgoingon, so a death after the end costs nothing.
                 if (Game.Player.Character.IsDead || Function.Call<bool>(Hash.IS_PLAYER_BEING_ARRESTED, Game.Player, 0))
                 {
                     Missionfail();
