@@ -46,12 +46,13 @@ public class HostTests
     [Fact]
     public void F9OpensAndClosesTheMenu()
     {
-        string output = Play("key F8", "key F9", "key F9", "key F9");
+        string output = Play("key F8", "key F9", "key F9", "key F9", "key Back", "key F9");
         Assert.StartsWith("[0.00] notify: Thank you for downloading my mods! ~ Mireren\n[0.00] notify: Press F9 to Open Gardevia Menu\n", output);
         Assert.Contains("[0.02] menu shown: Mod Menu  - Manage scripts created by Mireren Here!\n[0.02] menu item: > Life Invader Heist Mod", output);
         Assert.Contains("[0.03] menu hidden: Mod Menu \n[0.04] menu shown:", output);
         Assert.DoesNotContain("[0.01]", output);
         Assert.DoesNotContain("[0.04] menu hidden", output);
+        Assert.Contains("[0.05] menu hidden: Mod Menu \n[0.06] menu shown:", output);
 
         string withoutHeist = PlayIn(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, "key F9");
         Assert.Contains("[0.01] menu shown: Mod Menu ", withoutHeist);
@@ -87,8 +88,8 @@ public class HostTests
     {
         const string ToTheOffice = "key F9\nkey Enter\nwait 1\n" + House + "\nwait 18";
         string output = Play(ToTheOffice, "die", "wait 11", "respawn", Office, "wait 1", "die", "wait 11");
-        AssertInOrder(output, "[19.02] player dead", "vehicle 1 deleted", "blip 2 removed", "blip 3 removed", "[19.04] subtitle: Mission ~r~Failed!",
-            "[29.04] subtitle: You are charged ~r~ $1000 ~w~ for commiting a big crime", "player money -1000 (-1000)", "player at -1046.783", "[31.02] player dead");
+        AssertInOrder(output, "[19.02] player dead", "vehicle 1 deleted", "blip 2 removed", "blip 3 removed", "[19.03] subtitle: Mission ~r~Failed!",
+            "[29.03] subtitle: You are charged ~r~ $1000 ~w~ for commiting a big crime", "player money -1000 (-1000)", "player at -1046.783", "[31.02] player dead");
         Assert.DoesNotContain("Creating peds", output);
         Assert.Equal(output.IndexOf("Failed!"), output.LastIndexOf("Failed!"));
 

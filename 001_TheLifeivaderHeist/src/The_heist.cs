@@ -50,9 +50,8 @@ namespace The_Lifeivader_Heist
             lieo = new Vector3(-1046.783f, -220.309f, 37.859f);
         }
         /// <summary>
-        /// Runs its cleanup only when missionf is already true. The tick sets missionf after
-        /// calling this, so cleanup happens on a later tick where the death or arrest check passes
-        /// again.
+        /// Runs its cleanup only when missionf is true. The tick sets missionf just before calling
+        /// this, so cleanup happens on the tick of the death or arrest.
         /// </summary>
         public void Missionfail()
         {
@@ -239,8 +238,8 @@ namespace The_Lifeivader_Heist
                 // Missionfail and Missionsuc clear heistgoingon, so a death after the end costs nothing.
                 if (Game.Player.Character.IsDead || Function.Call<bool>(Hash.IS_PLAYER_BEING_ARRESTED, Game.Player, 0))
                 {
-                    Missionfail();
                     missionf = true;
+                    Missionfail();
 
                 }
             }

@@ -61,13 +61,14 @@ namespace The_Gardevia_Menu
         {
             if (e.KeyCode == Keys.F9)
             { 
-                if (!moden)
+                if (!moden || !modmenu.Visible)
                 {
 
                     moden = true;
 
                     // Each opening builds a new menu and adds it to the pool; closing clears moden
-                    // and hides the open menu, and earlier menus stay hidden in the pool.
+                    // and hides the open menu, and earlier menus stay hidden in the pool. A menu
+                    // closed in game leaves moden set, so the next F9 opens a new one.
                     StartUpMenu();
                 }
 
