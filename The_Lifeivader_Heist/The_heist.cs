@@ -10,7 +10,7 @@ namespace The_Lifeivader_Heist
     /// <summary>
     /// Mission state for the office part of the heist, run on a 10 ms tick. The flags are static so
     /// The_mod can start the heist, and the stages run in this order: anotherscript spawns guards,
-    /// hackon waits at the terminal, cape waits for the wanted level to clear, deliver waits at the
+    /// hackon waits at the terminal, escaping waits for the wanted level to clear, deliver waits at the
     /// house.
     /// </summary>
     public class The_heist : Script
@@ -18,13 +18,13 @@ namespace The_Lifeivader_Heist
         private System.Media.SoundPlayer externalsound;
         public static bool spawned = false;
         public static bool deliver = false;
-        public static bool cape = false;
+        public static bool escaping = false;
         /// <summary>
-        /// hi marks that the hack has started, so standing at the terminal over later ticks does
+        /// hacking marks that the hack has started, so standing at the terminal over later ticks does
         /// not start it again; Escape clears it when the hack ends.
         /// </summary>
         public static bool ho = false;
-        public static bool hi = false;
+        public static bool hacking = false;
         public static bool hackon = false;
         public static bool heistgoingon = false;
         public static bool missionf = false;
@@ -35,7 +35,7 @@ namespace The_Lifeivader_Heist
         Blip e3b;
         Blip e4b;
         Blip e5b;
-        Blip hb;
+        Blip hackblip;
         Ped e1;
         Ped e2;
         Ped e3;
@@ -76,17 +76,17 @@ namespace The_Lifeivader_Heist
                 // Clearing these stops every later stage: no guards spawn, no hack, no call and
                 // no reward once the mission has failed.
                 The_mod.anotherscript = false;
-                cape = false;
+                escaping = false;
                 deliver = false;
                 heistgoingon = false;
-                The_mod.fv.Delete();
+                The_mod.kuruma.Delete();
                 The_mod.kur.Remove();
                 The_mod.lie.Remove();
                 The_mod.Rugzhouse.Remove();
                 if(hackon)
                 {
-                    hb.Remove();
-                    hi = false;
+                    hackblip.Remove();
+                    hacking = false;
                     ho = false;
                     hackon = false;
                 }
@@ -108,14 +108,14 @@ namespace The_Lifeivader_Heist
         {
             Wait(10000);
             UI.Notify("Go to ~g~System Room");
-            hb = World.CreateBlip(hackpos);
-            hb.Color = BlipColor.Green;
+            hackblip = World.CreateBlip(hackpos);
+            hackblip.Color = BlipColor.Green;
             hackon = true;
 
 
         }
         /// <summary>
-        /// Assumes the guards, their blips and hb were all created, which is true only when the
+        /// Assumes the guards, their blips and hackblip were all created, which is true only when the
         /// hack began after the spawn step.
         /// </summary>
         public void Escape()
@@ -131,14 +131,14 @@ namespace The_Lifeivader_Heist
             e4b.Remove();
             e3b.Remove();
             e2b.Remove();
-            hb.Remove();
+            hackblip.Remove();
             UI.ShowSubtitle("Well Done!You ~g~Hacked ~w~the system! Now lose the cops! ", 3000);
             hackon = false;
-            hi = false;
-            // The escape stage sets five stars, and cape makes the tick wait until the level drops
+            hacking = false;
+            // The escape stage sets five stars, and escaping makes the tick wait until the level drops
             // back to zero.
             Game.Player.WantedLevel = 5;
-            cape = true;
+            escaping = true;
 
 
         }
@@ -166,10 +166,10 @@ namespace The_Lifeivader_Heist
             The_mod.Rugzhouse.Remove();
             // The Kuruma is kept when the player is sitting in it, which avoids deleting the car
             // they are driving.
-            if(!Game.Player.Character.IsInVehicle(The_mod.fv))
+            if(!Game.Player.Character.IsInVehicle(The_mod.kuruma))
             {
                 The_mod.kur.Remove();
-                The_mod.fv.Delete();
+                The_mod.kuruma.Delete();
             }
         }
 
@@ -194,7 +194,7 @@ namespace The_Lifeivader_Heist
                     Game.Player.Character.FreezePosition = false;
                 }
             }
-            if(cape)
+            if(escaping)
             {
                 // Runs only once the wanted level has fully cleared. The waits here add up to
                 // about 21 s of blocked ticks before the delivery blip appears.
@@ -213,18 +213,18 @@ namespace The_Lifeivader_Heist
                     Wait(5000);
                     UI.ShowSubtitle("Go to ~g~ Gardevia House ~w~ to deliver the data",5000);
                     MissionFinal();
-                    cape = false;
+                    escaping = false;
                 }
             }
             // The hack needs the player within 2 units of the terminal for the whole 30 s Wait.
             // Moving away during it has no effect, because the wait blocks the tick.
             if(Game.Player.Character.Position.DistanceTo(hackpos)<2)
             {
-                if(hackon && !hi && !ho)
+                if(hackon && !hacking && !ho)
                 {
-                    hi = true;
+                    hacking = true;
                     UI.ShowSubtitle("~b~Hacking~w~ system. And wait there for a minute till it gets hacked!");
-                    // ho is never set true anywhere in this file, so only hi stops the hack from
+                    // ho is never set true anywhere in this file, so only hacking stops the hack from
                     // being repeated.
                     ho = false;
                     Wait(30000);

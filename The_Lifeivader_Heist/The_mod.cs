@@ -15,7 +15,7 @@ namespace The_Lifeivader_Heist
     public class The_mod : Script
     {
         private System.Media.SoundPlayer externalsound;
-        public static Vehicle fv;
+        public static Vehicle kuruma;
         static public Blip kur;
         static public Blip Rugzhouse;
         public static Blip lie;
@@ -24,10 +24,10 @@ namespace The_Lifeivader_Heist
         public static bool en = false;
         public static bool anotherscript = false;
         /// <summary>
-        /// htg stops the briefing from playing again while the player stays within 1 unit of the
+        /// explaining stops the briefing from playing again while the player stays within 1 unit of the
         /// house.
         /// </summary>
-        private bool htg = false;
+        private bool explaining = false;
 
         public The_mod()
         {
@@ -42,9 +42,9 @@ namespace The_Lifeivader_Heist
         public void General(object sender, EventArgs e)
         {   if(en && Game.Player.Character.Position.DistanceTo(Rugzhousepos)<1)
             {
-                if(!htg)
+                if(!explaining)
                     {
-                    htg = true;
+                    explaining = true;
                     // The briefing plays only while the heist has been started (en), so Gotomyhouse
                     // has already created Rugzhouse.
                     Rugzhouse.ShowRoute = false;
@@ -84,7 +84,7 @@ namespace The_Lifeivader_Heist
         /// </summary>
         public void Explain()
         {
-            if (en == true && htg == true)
+            if (en == true && explaining == true)
             {
                 Game.Player.Character.FreezePosition = true;
                 UI.ShowSubtitle("Gardevia007: The plan is simple. Go in the LifeInvader office and kill all guards there",7000);
@@ -113,7 +113,7 @@ namespace The_Lifeivader_Heist
                 // acts on an already-removed blip.
                 LifeinvaderHeist();
                 Rugzhouse.Remove();
-                htg = false;
+                explaining = false;
             }
         }
         public void LifeinvaderHeist()
@@ -122,8 +122,8 @@ namespace The_Lifeivader_Heist
             {
                 The_heist.heistgoingon = true;
                 en = false;
-                fv = World.CreateVehicle((Model)0x187D938D, new Vector3(1279.391f, -1735.599f, 52.224f));
-                kur = fv.AddBlip();
+                kuruma = World.CreateVehicle((Model)0x187D938D, new Vector3(1279.391f, -1735.599f, 52.224f));
+                kur = kuruma.AddBlip();
                 kur.Color = BlipColor.Blue;
                 UI.ShowSubtitle("Get in the car ~b~Kuruma");
                 Rugzhouse.Remove();
