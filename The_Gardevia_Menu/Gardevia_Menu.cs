@@ -27,7 +27,7 @@ namespace The_Gardevia_Menu
         {
             modmenupool = new MenuPool();
             KeyUp += activatemenu;
-            Tick += Checkscripts;
+            Tick += Menutick;
             UI.Notify("Thank you for downloading my mods! ~ Mireren");
             UI.Notify("Press F9 to Open Gardevia Menu");
             // The companion mod is checked once, at load; installing it later takes a script
@@ -35,7 +35,7 @@ namespace The_Gardevia_Menu
             if (System.IO.File.Exists(@".\\scripts\\The Lifeinvader Heist.rugzmod") == true)
             {
 
-                lf = true;
+                lifeinstalled = true;
 
 
             }
@@ -46,7 +46,7 @@ namespace The_Gardevia_Menu
         }
         
         
-        public void Checkscripts(object sender, EventArgs e)
+        public void Menutick(object sender, EventArgs e)
         {
             
 
@@ -95,7 +95,7 @@ namespace The_Gardevia_Menu
                 modmenu = new UIMenu("Mod Menu ", "Manage scripts created by Mireren Here!");
                 var Lifein = new UIMenuItem("Life Invader Heist Mod", "Hack the Life Invader Office For Mireren!");
                 modmenupool.Add(modmenu);
-                if (lf == true)
+                if (lifeinstalled == true)
                 {
 
                     modmenu.AddItem(Lifein);
@@ -125,7 +125,7 @@ namespace The_Gardevia_Menu
 
 
         public static bool moden = false;
-        public static bool lf = false;
+        public static bool lifeinstalled = false;
         public static bool lifeen = false; 
     }
 }
