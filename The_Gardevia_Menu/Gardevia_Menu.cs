@@ -32,7 +32,7 @@ namespace The_Gardevia_Menu
             UI.Notify("Press F9 to Open Gardevia Menu");
             // The companion mod is checked once, at load; installing it later takes a script
             // reload before its item is listed.
-            if (System.IO.File.Exists(@".\\scripts\\The Lifeinvader Heist.rugzmod") == true)
+            if (System.IO.File.Exists(@".\scripts\The Lifeinvader Heist.rugzmod") == true)
             {
 
                 lifeinstalled = true;
